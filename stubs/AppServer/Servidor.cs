@@ -125,8 +125,8 @@ namespace AppServer
             return Eco("ActualiarRegistros", pDataIn, out pDataOut, out pStError);
         }
 
-        /* Under Mono an object[] returned where the contract says object is not serialized, so the
-           AS_ operations return strings */
+        /* Under Mono an object[] returned where the contract says object is not serialized: the
+           AS_ operations build strings, and the caller sends plain values where they hand one back */
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             Proveedor("AS_ApplyUpdates", ProviderName, Delta, MaxErrors);
