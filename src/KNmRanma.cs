@@ -74,14 +74,11 @@ namespace KNmRanmaBD
                 object objReturn = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return objReturn == null ? DBNull.Value : objReturn;         
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
-                // Timeouts are retried here, whereas the read-only AS_ calls report them to the
-                // user. A retry after a timeout may apply the same delta a second time if the
-                // first attempt reached the server.
-                InicializaServer();
-                object objReturn = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return objReturn == null ? DBNull.Value : objReturn;          
+                // Timeouts are reported to the user, as in the read-only AS_ calls, and not
+                // retried: the first attempt may have reached the server and applied the delta.
+                throw new COMException(e.GetType().FullName + Message);
             }            
             catch (Exception e)
             {
@@ -264,8 +261,9 @@ namespace KNmRanmaBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces the channel without closing the previous one. The two values are kept so
+            // Aborts the previous channel and replaces it. The two values are kept so
             // InicializaServer can rebuild the same endpoint later.
+            if (this.com != null) ((IClientChannel)this.com).Abort();
             this.com = new ServiceWrapper<ServiceReference.IKNmRanmaWCF>(valueA, valueB).Channel;            
         }
 
@@ -311,18 +309,17 @@ namespace KNmRanmaBD
             }            
             catch (CommunicationException e)
             {
-                // A connection failure or timeout returns 0 with the message in p_txtError rather
-                // than throwing. Because of this, InicializaServer, which only throws on 1, goes
-                // on to retry after a login that never reached the server.
+                // A connection failure or timeout returns 1, a failed login, with the message in
+                // p_txtError rather than throwing, so InicializaServer throws it too.
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
@@ -514,16 +511,10 @@ namespace KNmRanmaBD
                 pDataOUT = tmp;
                 return result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
-                // A timeout is also retried. The statement may then run twice if the first attempt
-                // completed on the server.
-                InicializaServer();
-                object[] data = (object[])pDataIN;
-                object[] tmp;
-                int result = this.com.EjecutarSQL((object[])data, out tmp, out pStError);
-                pDataOUT = tmp;
-                return result;
+                // A timeout is not retried, because the statement may have completed on the server.
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }            
             catch (Exception e)
             {

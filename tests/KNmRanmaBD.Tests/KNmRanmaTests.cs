@@ -162,16 +162,14 @@ namespace KNmRanmaBD.Tests
         {
             Login();
             Reiniciar();
-            Assert.Equal(1, ranma.EjecutarSQL(new object[] { "select 1" }, out salida, out error));
-            Reiniciar();
             object parametros = "01";
             Assert.Equal("select { 01 }", ranma.AS_GetRecords("dspEmpleados", 1, out cuenta, 0, "select", ref parametros, ref owner));
-            Reiniciar();
-            Assert.Equal(DBNull.Value, ranma.AS_ApplyUpdates("dspEmpleados", "delta", 0, out cuenta, ref owner));
         }
 
+        /* Under Mono a call on the lost channel fails with a TimeoutException, which EjecutarSQL and
+           AS_ApplyUpdates report rather than send again: the first attempt may have been applied */
         [Fact]
-        public void GenericYASExecuteNoReconectan()
+        public void GenericASExecuteYLasEscriturasTrasUnTimeoutNoReconectan()
         {
             Login();
             Reiniciar();
@@ -180,6 +178,14 @@ namespace KNmRanmaBD.Tests
             object parametros = "01";
             Assert.Throws<COMException>(() => ranma.AS_Execute("dspCargos", "delete", ref parametros, ref owner));
             Assert.DoesNotContain("ProgramLogin", consola.ToString());
+            ranma.Set_Appserver("localhost", Puerto.ToString());
+            Login();
+            Reiniciar();
+            Assert.EndsWith(Inactividad, Assert.Throws<COMException>(() => ranma.EjecutarSQL(new object[] { "update" }, out salida, out error)).Message);
+            ranma.Set_Appserver("localhost", Puerto.ToString());
+            Login();
+            Reiniciar();
+            Assert.EndsWith(Inactividad, Assert.Throws<COMException>(() => ranma.AS_ApplyUpdates("dspEmpleados", "delta", 0, out cuenta, ref owner)).Message);
         }
 
         [Fact]
@@ -188,7 +194,8 @@ namespace KNmRanmaBD.Tests
             Login();
             ranma.ProgramLogin(new object[] { "" }, out salida, out error);
             Reiniciar();
-            Assert.Equal("Usuario vacio", Assert.Throws<COMException>(() => ranma.EjecutarSQL(new object[] { "x" }, out salida, out error)).Message);
+            object parametros = "01";
+            Assert.Equal("Usuario vacio", Assert.Throws<COMException>(() => ranma.AS_GetRecords("dspEmpleados", 1, out cuenta, 0, "select", ref parametros, ref owner)).Message);
         }
     }
 }
