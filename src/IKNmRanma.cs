@@ -13,7 +13,7 @@ namespace KNmRanmaBD
         /// Must be called before any other member, because it creates the channel that the others
         /// use.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         /// <summary>
         /// Returns the server's result code. A value of 1 is treated as a failed login when
         /// reconnecting.

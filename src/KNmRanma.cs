@@ -27,8 +27,8 @@ namespace KNmRanmaBD
         private object g_data_in = null;
         private object g_data_out = null;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
         #region "IAppServer"
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace KNmRanmaBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             /* Realiza la siguiente operacion*/
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
@@ -257,14 +257,14 @@ namespace KNmRanmaBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
             // Aborts the previous channel and replaces it. The two values are kept so
             // InicializaServer can rebuild the same endpoint later.
             if (this.com != null) ((IClientChannel)this.com).Abort();
-            this.com = new ServiceWrapper<ServiceReference.IKNmRanmaWCF>(valueA, valueB).Channel;            
+            this.com = new ServiceWrapper<ServiceReference.IKNmRanmaWCF>(pStServidor, pStPuerto).Channel;            
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
