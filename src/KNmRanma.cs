@@ -92,7 +92,7 @@ namespace KNmRanmaBD
             if (Params is DBNull) Params = "";
             // Wraps a single value in a one-element array because the contract takes object[]. A
             // DBNull was already turned into "" above, so it is sent as { "" }.
-            object[] pParams = Params is object[] && !(Params is DBNull) ? (object[])Params : new object[] { Params };
+            object[] pParams = Params is object[] ? (object[])Params : new object[] { Params };
             try
             {
                 object objReturn = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pParams, ref OwnerData);
@@ -297,9 +297,8 @@ namespace KNmRanmaBD
                 // Keeps the login input so InicializaServer can log in again after a reconnect.
                 // This is saved before the cast, so even a failed call overwrites it.
                 g_data_in = p_data_in;
-                object[] my_data_in = (object[])p_data_in;
                 object[] my_data_out;
-                int result = this.com.ProgramLogin((object[])my_data_in, out my_data_out, out p_txtError);
+                int result = this.com.ProgramLogin((object[])p_data_in, out my_data_out, out p_txtError);
                 p_data_out = my_data_out;
                 return result;
             }
@@ -335,7 +334,7 @@ namespace KNmRanmaBD
             try
             {
                 object[] tmp;
-                int result = this.com.Generic((object[])data, out tmp);
+                int result = this.com.Generic(data, out tmp);
                 pDataOUT = tmp;
                 return result;
             }
@@ -439,9 +438,7 @@ namespace KNmRanmaBD
         {
             try
             {
-                object[] data = (object[])pDataIN;
-                int result = this.com.GenerarRMT((object[])data);
-                return result;
+                return this.com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -465,8 +462,7 @@ namespace KNmRanmaBD
         {
             try
             {
-                object[] data = (object[])pDataIN;
-                this.com.AsignaEmpresa(data);
+                this.com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -490,9 +486,8 @@ namespace KNmRanmaBD
         {
             try
             {
-                object[] data = (object[])pDataIN;
                 object[] tmp;
-                int result = this.com.EjecutarSQL((object[])data, out tmp, out pStError);
+                int result = this.com.EjecutarSQL((object[])pDataIN, out tmp, out pStError);
                 pDataOUT = tmp;
                 return result;
             }
@@ -505,9 +500,8 @@ namespace KNmRanmaBD
                 InicializaServer();
                 // The retry recasts the input and repeats the call once after logging in again. A
                 // second failure is not caught.
-                object[] data = (object[])pDataIN;
                 object[] tmp;
-                int result = this.com.EjecutarSQL((object[])data, out tmp, out pStError);
+                int result = this.com.EjecutarSQL((object[])pDataIN, out tmp, out pStError);
                 pDataOUT = tmp;
                 return result;
             }
@@ -526,9 +520,8 @@ namespace KNmRanmaBD
         {
             try
             {
-                object[] data = (object[])pDataIn;
                 object[] tmp;
-                int result = this.com.ActualiarRegistros((object[])data, out tmp, out pStError);
+                int result = this.com.ActualiarRegistros((object[])pDataIn, out tmp, out pStError);
                 pDataOut = tmp;
                 return result;
             }
