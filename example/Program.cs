@@ -1,5 +1,5 @@
 // Does the desktop program's part: creates KNmRanma, points it at the server given by host and port,
-// logs in and calls each job once through IKNmRanma and Midas.IAppServer.
+// logs in and calls each member of IKNmRanma and Midas.IAppServer once.
 using System;
 using KNmRanmaBD;
 
